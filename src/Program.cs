@@ -26,6 +26,10 @@ namespace SwipeBox
                     Console.WriteLine("!!!!WIN!!!!");
                     Console.ReadKey();
                     LvlCode++;
+                    if (!System.IO.File.Exists("lvls/lvl" + LvlCode + ".txt"))
+                    {
+                        return;
+                    }
                     field = ReadField("lvls/lvl" + LvlCode + ".txt");
                     PrintField(ref field, LvlCode);
                 }
@@ -85,7 +89,7 @@ namespace SwipeBox
             return now;
         }
 
-        static int LoadLvl2(string code, int now)
+        internal static int LoadLvl2(string code, int now)
         {
             switch (code)
             {
@@ -109,7 +113,7 @@ namespace SwipeBox
                     return now;
             }
         }
-        static void PrintField(ref int[,] field, int lvl)
+        internal static void PrintField(ref int[,] field, int lvl)
         {
             Console.Clear();
             Console.WriteLine("Level " + lvl);
@@ -133,27 +137,27 @@ namespace SwipeBox
                     else if (field[i, j] == 2)
                     {
                         Console.ForegroundColor = ConsoleColor.Cyan;
-                        Console.Write("\u000B ");
+                        Console.Write("\u2642 ");
                     }
                     else if (field[i, j] == 3)
                     {
                         Console.ForegroundColor = ConsoleColor.Yellow;
-                        Console.Write("\u000C ");
+                        Console.Write("\u2640 ");
                     }
                     else if (field[i, j] == 4)
                     {
                         Console.ForegroundColor = ConsoleColor.Green;
-                        Console.Write("\u0003 ");
+                        Console.Write("\u2665 ");
                     }
                     else if (field[i, j] == 5)
                     {
                         Console.ForegroundColor = ConsoleColor.Red;
-                        Console.Write("\u0001 ");
+                        Console.Write("\u263A ");
                     }
                     else if (field[i, j] == 8)
                     {
                         Console.ForegroundColor = ConsoleColor.DarkMagenta;
-                        Console.Write("\u0002 ");
+                        Console.Write("\u263B ");
                     }
                     // Resetting after each cell keeps the colour from carrying into the menu text
                     // and the win message.
@@ -184,7 +188,7 @@ namespace SwipeBox
         /// Parses whitespace-separated digits into a square grid. Any other character returns a 1x1
         /// zero field.
         /// </summary>
-        static int[,] ReadField(string name)
+        internal static int[,] ReadField(string name)
         {
             int num = 0;
             string text = System.IO.File.ReadAllText(name);
@@ -241,7 +245,7 @@ namespace SwipeBox
         /// A remaining 3 or 8 means some target has no box on it. The break leaves only the inner
         /// loop, which does not change the result.
         /// </summary>
-        static bool AnalizeField(ref int[,] field)
+        internal static bool AnalizeField(ref int[,] field)
         {
             bool win = true;
             for (int i = 0; i < field.GetLength(0); i++)
@@ -391,7 +395,7 @@ namespace SwipeBox
         /// Acts on the first 5 or 8 found in row-major order, then stops, so only one player ever
         /// moves per key. Non-arrow keys scan the field and change nothing.
         /// </summary>
-        static void KeyClick(ref int[,] field, ConsoleKey clck)
+        internal static void KeyClick(ref int[,] field, ConsoleKey clck)
         {
             bool next = false;
             for (int i = 0; i < field.GetLength(0); i++)

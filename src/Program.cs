@@ -192,8 +192,8 @@ namespace SwipeBox
         {
             int num = 0;
             string text = System.IO.File.ReadAllText(name);
-            int[] Array = new int[text.Length];
-            int[,] Returning = new int[1, 1];
+            int[] values = new int[text.Length];
+            int[,] field = new int[1, 1];
             // The leading space is harmless, since Convert.ToInt32 accepts surrounding whitespace.
             string numString = " ";
             // The scan starts at index 1, so the file's first character is never read as a cell.
@@ -201,12 +201,12 @@ namespace SwipeBox
             {
                 if (text[i] == '0' || text[i] == '1' || text[i] == '2' || text[i] == '3' || text[i] == '4' || text[i] == '5' || text[i] == '8')
                 {
-                    numString = numString + Convert.ToString(text[i]);
+                    numString = numString + text[i];
                     // The last value has no separator after it, so it is stored here without
                     // advancing num.
                     if (i + 1 == text.Length)
                     {
-                        Array[num] = Convert.ToInt32(numString);
+                        values[num] = Convert.ToInt32(numString);
                     }
                 }
                 else if (text[i] == ' ' || text[i] == '\r' || text[i] == '\n')
@@ -215,30 +215,30 @@ namespace SwipeBox
                     // separator after a digit.
                     if (text[i - 1] != ' ' && text[i - 1] != '\r' && text[i - 1] != '\n')
                     {
-                        Array[num] = Convert.ToInt32(numString);
+                        values[num] = Convert.ToInt32(numString);
                         numString = " ";
                         num++;
                     }
                 }
                 else
                 {
-                    return Returning;
+                    return field;
                 }
             }
             // num+1 is the value count when the file does not end in whitespace, for example 25
             // values give num 24 and a size of 5. A trailing newline gives num 25, and sqrt(26)
             // still rounds to 5.
             int size = Convert.ToInt32(Math.Sqrt(num + 1));
-            ResizeArray(ref Returning, size, size);
+            ResizeArray(ref field, size, size);
             for (int j = 0, k = 0; k < size; k++)
             {
                 for (int j2 = 0; j2 < size; j2++)
                 {
-                    Returning[k, j2] = Array[j];
+                    field[k, j2] = values[j];
                     j++;
                 }
             }
-            return Returning;
+            return field;
         }
 
         /// <summary>

@@ -269,14 +269,14 @@ namespace SwipeBox
         /// 0 floor, 1 wall, 2 box, 3 target, 4 box on target, 5 player, 8 player on target. Walls,
         /// and boxes backed by a wall or another box, leave all three cells unchanged.
         /// </summary>
-        static void move(ref int now, ref int next, ref int nextOfNext, int prs)
+        static void move(ref int now, ref int next, ref int nextOfNext, int player)
         {
-            // The vacated cell must get back what lay under the player: plain floor when prs is 5,
-            // a target when prs is 8.
+            // The vacated cell must get back what lay under the player: plain floor when player
+            // is 5, a target when player is 8.
             if (next == 0)
             {
                 next = 5;
-                if (prs == 5)
+                if (player == 5)
                 {
                     now = 0;
                 }
@@ -295,7 +295,7 @@ namespace SwipeBox
                 // box (2), a target ahead makes it 4.
                 if (nextOfNext == 0)
                 {
-                    if (prs == 5)
+                    if (player == 5)
                     {
                         now = 0;
                     }
@@ -316,7 +316,7 @@ namespace SwipeBox
                 }
                 else if (nextOfNext == 3)
                 {
-                    if (prs == 5)
+                    if (player == 5)
                     {
                         now = 0;
                     }
@@ -337,7 +337,7 @@ namespace SwipeBox
                 // Stepping onto an empty target gives 8, so the target returns as 3 when the
                 // player leaves.
                 next = 8;
-                if (prs == 5)
+                if (player == 5)
                 {
                     now = 0;
                 }
@@ -352,7 +352,7 @@ namespace SwipeBox
                 // rather than 5.
                 if (nextOfNext == 0)
                 {
-                    if (prs == 5)
+                    if (player == 5)
                     {
                         now = 0;
                     }
@@ -373,7 +373,7 @@ namespace SwipeBox
                 }
                 else if (nextOfNext == 3)
                 {
-                    if (prs == 5)
+                    if (player == 5)
                     {
                         now = 0;
                     }
@@ -395,7 +395,7 @@ namespace SwipeBox
         /// Acts on the first 5 or 8 found in row-major order, then stops, so only one player ever
         /// moves per key. Non-arrow keys scan the field and change nothing.
         /// </summary>
-        internal static void KeyClick(ref int[,] field, ConsoleKey clck)
+        internal static void KeyClick(ref int[,] field, ConsoleKey key)
         {
             bool next = false;
             for (int i = 0; i < field.GetLength(0); i++)
@@ -404,15 +404,15 @@ namespace SwipeBox
                 {
                     if (field[i, j] == 5 || field[i, j] == 8)
                     {
-                        int prs = field[i, j];
-                        switch (clck)
+                        int player = field[i, j];
+                        switch (key)
                         {
                             case ConsoleKey.LeftArrow:
                                 // Two cells must exist ahead for nextOfNext, so the player cannot
                                 // step into column 0 or 1 even where no box is pushed.
                                 if (j > 1)
                                 {
-                                    move(ref field[i, j], ref field[i, j - 1], ref field[i, j - 2], prs);
+                                    move(ref field[i, j], ref field[i, j - 1], ref field[i, j - 2], player);
                                     next = true;
                                 }
                                 break;
@@ -420,7 +420,7 @@ namespace SwipeBox
                             case ConsoleKey.RightArrow:
                                 if (j < field.GetLength(1) - 2)
                                 {
-                                    move(ref field[i, j], ref field[i, j + 1], ref field[i, j + 2], prs);
+                                    move(ref field[i, j], ref field[i, j + 1], ref field[i, j + 2], player);
                                     next = true;
                                 }
                                 break;
@@ -428,7 +428,7 @@ namespace SwipeBox
                             case ConsoleKey.UpArrow:
                                 if (i > 1)
                                 {
-                                    move(ref field[i, j], ref field[i - 1, j], ref field[i - 2, j], prs);
+                                    move(ref field[i, j], ref field[i - 1, j], ref field[i - 2, j], player);
                                     next = true;
                                 }
                                 break;
@@ -436,7 +436,7 @@ namespace SwipeBox
                             case ConsoleKey.DownArrow:
                                 if (i < field.GetLength(0) - 2)
                                 {
-                                    move(ref field[i, j], ref field[i + 1, j], ref field[i + 2, j], prs);
+                                    move(ref field[i, j], ref field[i + 1, j], ref field[i + 2, j], player);
                                     next = true;
                                 }
                                 break;

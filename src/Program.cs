@@ -33,17 +33,17 @@ namespace SwipeBox
                     field = ReadField("lvls/lvl" + LvlCode + ".txt");
                     PrintField(ref field, LvlCode);
                 }
-                ConsoleKeyInfo f = Console.ReadKey(true);
+                ConsoleKeyInfo key = Console.ReadKey(true);
 
-                if (f.Key == ConsoleKey.Q)
+                if (key.Key == ConsoleKey.Q)
                 {
                     return;
                 }
-                if (f.Key == ConsoleKey.R)
+                if (key.Key == ConsoleKey.R)
                 {
                     field = ReadField("lvls/lvl" + LvlCode + ".txt");
                 }
-                else if (f.Key == ConsoleKey.L)
+                else if (key.Key == ConsoleKey.L)
                 {
                     Console.Write("Enter your code: ");
                     // An unknown code returns the current level, so entering the current level's
@@ -63,7 +63,7 @@ namespace SwipeBox
 
                 // Q, R and L fall through to here too, but KeyClick moves nothing for non-arrow
                 // keys.
-                KeyClick(ref field, f.Key);
+                KeyClick(ref field, key.Key);
             }
         }
 

@@ -75,14 +75,14 @@ namespace SwipeBox
             code = code / 10;
             int d = code % 10;
             code = code / 10;
-            int paide = code % 10;
+            int middle = code % 10;
             code = code / 10;
             int b = code % 10;
             code = code / 10;
             int a = code % 10;
             code = code / 10;
 
-            if (paide % (e + d + b + a) == 0)
+            if (middle % (e + d + b + a) == 0)
             {
                 return c;
             }
